@@ -278,7 +278,7 @@ namespace Soltemex {
                 return;
             }
 
-            if (this.m_IsNowEditor && this.m_OnlyUseInEditor) {
+            if (this.m_OnlyUseInEditor && this.m_IsNowEditor == false) {
                 return;
             }
 
