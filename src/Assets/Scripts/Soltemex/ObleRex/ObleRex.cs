@@ -128,10 +128,10 @@ namespace Soltemex {
         private void AddToScreen(string strMessage, Enum_LogType logType) {
             if (this.m_LogDeleteByTime) {
                 if (m_CntWarning+m_CntInfo+m_CntError >= 300) {
-                    MsgInfo test = m_listMsgList[0];
-                    if (test != null) {
-                        m_listMsgList.Remove(test);
-                        switch (test.m_logType) {
+                    MsgInfo oldest = m_listMsgList[0];
+                    if (oldest != null) {
+                        m_listMsgList.Remove(oldest);
+                        switch (oldest.m_logType) {
                             case Enum_LogType.INFO:
                                 this.m_CntInfo--;
                                 break;
