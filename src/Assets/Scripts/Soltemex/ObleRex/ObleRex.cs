@@ -29,7 +29,7 @@ namespace Soltemex {
         private Rect m_rectMain = new Rect(0, 0, Screen.width * 0.5f + 15, Screen.height * 0.5f);
         private Rect m_recSetting = new Rect(Screen.width * 0.5f + 15, 0, Screen.width * 0.5f - 15, Screen.height * 0.5f);
         private GUIStyle myStyle = new GUIStyle();
-        private Rect m_rectFloat = new Rect(100,100, 44, 44);
+        private Rect m_rectFloat = new Rect(100,100, m_oneHeight, m_oneHeight);
         GUILayoutOption[] myOption;
 
         protected override void Awake() {
